@@ -441,7 +441,7 @@ namespace SignFlow.Stubs.SqlServer
             for (int i = 0; i < count; i++)
             {
                 DataRow column = schema.Rows[i];
-                sizes[i] = ColumnSize(column["DataTypeName"] as string ?? "", rows, i);
+                sizes[i] = ColumnSize(column["DataTypeName"] as string ?? "");
                 nullable[i] = !(column["AllowDBNull"] is bool allowNull) || allowNull;
                 w.Write(0);
                 w.Write((ushort)((nullable[i] ? 0x0001 : 0) | (true.Equals(column["IsAutoIncrement"]) ? 0x0010 : 0)));
@@ -492,10 +492,10 @@ namespace SignFlow.Stubs.SqlServer
         }
 
         /// <summary>
-        /// 0 for NVARCHAR, else the byte size of the integer type; a column with no declared type,
-        /// such as SELECT SCOPE_IDENTITY(), takes it from its values
+        /// 0 for NVARCHAR, else the byte size of the integer type (BIGINT for any other type, such
+        /// as a NULL from SELECT SCOPE_IDENTITY())
         /// </summary>
-        private static int ColumnSize(string declared, List<object[]> rows, int column)
+        private static int ColumnSize(string declared)
         {
             declared = declared.ToUpperInvariant();
             if (declared.Contains("CHAR") || declared.Contains("TEXT"))
@@ -504,14 +504,6 @@ namespace SignFlow.Stubs.SqlServer
                 return 2;
             if (declared == "INT" || declared == "INTEGER")
                 return 4;
-            if (declared.Length == 0)
-            {
-                foreach (object[] values in rows)
-                {
-                    if (values[column] is string)
-                        return 0;
-                }
-            }
             return 8;
         }
 
