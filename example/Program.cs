@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 using SELMEREN.SignFlow.DataAccessLayer.TableModel;
 
-namespace SignFlow.Example
+namespace Example
 {
     /// <summary>
     /// Keeps one form's records through the library, against the SQL Server in DataBase.xml

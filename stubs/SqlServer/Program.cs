@@ -4,17 +4,17 @@ using System;
 using System.IO;
 using System.Threading;
 
-namespace SignFlow.Stubs.SqlServer
+namespace Stubs.SqlServer
 {
     /// <summary>
-    /// Starts the stand-in: dotnet run --project stubs/SqlServer [-- --port 1433 --database signflow.db]
+    /// Starts the stand-in: dotnet run --project stubs/SqlServer [-- --port 1433 --database dataaccesslayer.db]
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
             int port = 1433;
-            string database = "signflow.db";
+            string database = "dataaccesslayer.db";
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--port")

@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
 
-namespace SignFlow.Stubs.SqlServer
+namespace Stubs.SqlServer
 {
     /// <summary>
     /// Listens on 127.0.0.1 and serves each connection with its own SQLite connection to one

@@ -2,13 +2,13 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
-using SignFlow.Stubs.SqlServer;
+using Stubs.SqlServer;
 using Xunit;
 
 // The tests share one database, so they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace SignFlow.Tests
+namespace DataAccessLayer.Tests
 {
     /// <summary>
     /// Starts the SQL Server stand-in once for the test run, on a fresh database, at the port
@@ -18,7 +18,7 @@ namespace SignFlow.Tests
     {
         private static readonly Lazy<TdsServer> server = new Lazy<TdsServer>(() =>
         {
-            string database = Path.Combine(Path.GetTempPath(), "signflow-tests-" + Guid.NewGuid().ToString("N") + ".db");
+            string database = Path.Combine(Path.GetTempPath(), "dataaccesslayer-tests-" + Guid.NewGuid().ToString("N") + ".db");
             string dataSource = new SqlConnectionStringBuilder(ConnectionString).DataSource;
             int port = int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1));
             return TdsServer.Start(port, database, Path.Combine(AppContext.BaseDirectory, "schema.sql"));

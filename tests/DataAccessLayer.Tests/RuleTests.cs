@@ -4,7 +4,7 @@ using System.Linq;
 using SELMEREN.SignFlow.DataAccessLayer.TableModel;
 using Xunit;
 
-namespace SignFlow.Tests
+namespace DataAccessLayer.Tests
 {
     /// <summary>
     /// The rules the jobs rest on: how rows are inserted, matched, deleted, looked up and kept

@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 using SELMEREN.SignFlow.DataAccessLayer.TableModel;
 using Xunit;
 
-namespace SignFlow.Tests
+namespace DataAccessLayer.Tests
 {
     /// <summary>
     /// The job of working inside a caller's transaction, on a connection the caller opened

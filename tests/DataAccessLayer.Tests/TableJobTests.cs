@@ -3,7 +3,7 @@ using System.Data;
 using SELMEREN.SignFlow.DataAccessLayer.TableModel;
 using Xunit;
 
-namespace SignFlow.Tests
+namespace DataAccessLayer.Tests
 {
     /// <summary>
     /// One job a table: take its EmptyTable, insert rows, read them back with GetDataRow and each
