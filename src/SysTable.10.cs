@@ -70,9 +70,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                // From here dt belongs to ds. A DataTable can sit in only one DataSet, so adding
-                // the returned table to another DataSet throws until it is removed from this one.
-                ds.Tables.Add(dt);
+                // Only a copy of dt goes into ds, so the returned table belongs to no DataSet and
+                // a caller can add it to one of its own.
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -124,7 +124,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -177,7 +177,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -227,7 +227,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -279,7 +279,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -328,7 +328,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -379,7 +379,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -427,7 +427,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;

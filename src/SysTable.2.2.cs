@@ -117,7 +117,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -166,7 +166,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;
@@ -217,7 +217,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
                 //全部資料套用
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(copy_dt);
                 // 展示資料
                 return dt;

@@ -145,9 +145,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
-                // Both tables are attached to one DataSet. From then on, dtTable.DataSet points to
-                // it, and the table cannot be added to a different DataSet.
+                dataSetLogTable.Tables.Add(dtTable.Copy());
+                // Only a copy of dtTable is attached here, so the returned table belongs to no
+                // DataSet and a caller can add it to one of its own.
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;
@@ -206,7 +206,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;

@@ -152,9 +152,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                // Adding dtTable here ties it to this local DataSet. A caller that tries to add
-                // the returned table to another DataSet gets an exception.
-                dataSetLogTable.Tables.Add(dtTable);
+                // Only a copy of dtTable goes into this local DataSet, so a caller can add the
+                // returned table to a DataSet of its own.
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;
@@ -216,7 +216,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;
@@ -284,7 +284,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 // Rows come back in the order the database returns them. No ORDER BY is applied,
@@ -347,7 +347,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;

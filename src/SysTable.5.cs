@@ -82,9 +82,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                // Once added here, dtTable belongs to this DataSet. A DataTable can belong to only
-                // one DataSet, so adding it to another one throws.
-                dataSetLogTable.Tables.Add(dtTable);
+                // Only a copy of dtTable is added here. A DataTable can belong to only one
+                // DataSet, so the returned table stays free for a caller's DataSet.
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 // Only the table read from the database is returned. The copy exists only inside
@@ -147,7 +147,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable);
+                dataSetLogTable.Tables.Add(dtTable.Copy());
                 dataSetLogTable.Tables.Add(dtNew);
 
                 return dtTable;

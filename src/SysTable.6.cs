@@ -83,10 +83,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                // A DataTable can belong to only one DataSet, so after this the returned table is
-                // tied to ds. The two tables need different names ("Copy_" prefix) because a
-                // DataSet rejects duplicate table names.
-                ds.Tables.Add(dt);
+                // A DataTable can belong to only one DataSet, so ds takes a copy of dt and the
+                // returned table stays free. The two tables need different names ("Copy_"
+                // prefix) because a DataSet rejects duplicate table names.
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 // Only the original table is returned; the copy and the DataSet are not passed
@@ -148,7 +148,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -217,7 +217,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -275,7 +275,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -552,7 +552,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -615,7 +615,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -684,7 +684,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -746,7 +746,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -807,7 +807,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -866,7 +866,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //[ 測試用的 DataSet ]===================
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;

@@ -75,9 +75,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                // Adding dt here makes ds its owner. A DataTable can belong to only one DataSet,
-                // so a caller that adds the returned table to another DataSet gets an exception.
-                ds.Tables.Add(dt);
+                // ds takes a copy of dt. A DataTable can belong to only one DataSet, so the
+                // returned table stays free for a caller to add to its own DataSet.
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -132,7 +132,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -350,7 +350,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -407,7 +407,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -467,7 +467,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -520,7 +520,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -577,7 +577,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -629,7 +629,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -684,7 +684,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 
@@ -738,7 +738,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
                 #endregion
 

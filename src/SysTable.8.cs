@@ -65,10 +65,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     viewTable.Columns.Add(colName);
                 }
 
-                // The returned table now belongs to this DataSet, and ADO.NET will refuse to add
-                // it to another set until it is removed from this one.
+                // Only a copy of the returned table goes into this DataSet, so ADO.NET lets a
+                // caller add the returned table to a set of its own.
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -125,7 +125,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -353,11 +353,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     viewTable.Columns.Add(colName);
                 }
 
-                // Adding the returned table to this DataSet sets its DataSet property. ADO.NET
-                // lets a table belong to only one DataSet, so a caller must remove it from here
-                // before adding it to another set.
+                // Only a copy of the returned table goes into this DataSet. ADO.NET lets a table
+                // belong to only one DataSet, so the returned table is left free for a caller's
+                // set.
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -416,7 +416,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -476,7 +476,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -530,7 +530,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -585,7 +585,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -637,7 +637,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;
@@ -845,10 +845,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     viewTable.Columns.Add(colName);
                 }
 
-                // The returned table stays attached to this DataSet, so it can't join another set
-                // until it is removed from this one.
+                // Only a copy of the returned table is attached to this DataSet, so the returned
+                // table can join a caller's set.
                 DataSet set = new DataSet();
-                set.Tables.Add(table);
+                set.Tables.Add(table.Copy());
                 set.Tables.Add(viewTable);
 
                 return table;

@@ -73,11 +73,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtWork.Columns.Add(colName);
                 }
 
-                // A DataTable can belong to only one DataSet, so the returned table can't be added
-                // to another DataSet later without first being removed from this one. The two
+                // A DataTable can belong to only one DataSet, so only a copy of the returned table
+                // goes in here and a caller can add the returned one to its own. The two
                 // table names must differ, which is why the copy gets the "Copy_" prefix.
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -136,7 +136,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -195,7 +195,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -385,7 +385,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -441,7 +441,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -500,7 +500,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -558,7 +558,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -616,7 +616,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;
@@ -673,7 +673,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(dtQuery);
+                dataSet.Tables.Add(dtQuery.Copy());
                 dataSet.Tables.Add(dtWork);
 
                 return dtQuery;

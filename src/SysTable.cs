@@ -152,7 +152,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 // Returns at most one row, because the full primary key is matched. It returns an
@@ -209,7 +209,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -265,7 +265,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -319,7 +319,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -374,7 +374,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -427,7 +427,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -640,7 +640,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 // Returns at most one row because the whole key is matched, and an empty table
@@ -697,7 +697,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -753,7 +753,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -807,7 +807,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;

@@ -90,9 +90,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                // Adding the table to a DataSet gives result a DataSet parent. After this, it
-                // cannot be added to another DataSet without first being removed from this one.
-                ds.Tables.Add(result);
+                // Only a copy of result goes into this DataSet, so result keeps no DataSet parent
+                // and a caller can add it to its own DataSet.
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 // Only the original table is returned. An empty result is still a table with its
@@ -157,7 +157,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -223,7 +223,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -283,7 +283,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -347,7 +347,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -406,7 +406,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;

@@ -144,9 +144,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                // The returned table now belongs to this local DataSet and cannot be added to
-                // another DataSet until it is removed.
-                ds.Tables.Add(result);
+                // Only a copy of the returned table goes into this local DataSet, so a caller can
+                // add the returned table to another DataSet.
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -208,7 +208,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -275,7 +275,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;
@@ -337,7 +337,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
-                ds.Tables.Add(result);
+                ds.Tables.Add(result.Copy());
                 ds.Tables.Add(table2);
 
                 return result;

@@ -64,7 +64,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -274,10 +274,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                // Once added here, dt belongs to this DataSet. A caller that tries to add the
-                // returned table to a different DataSet gets an ArgumentException until it removes
-                // it from this one.
-                ds.Tables.Add(dt);
+                // Only a copy of dt is added here, so dt belongs to no DataSet and a caller can add
+                // the returned table to a different DataSet without an ArgumentException.
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -335,7 +334,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -391,7 +390,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -448,7 +447,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -503,7 +502,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -555,7 +554,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -609,7 +608,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;
@@ -660,7 +659,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 }
 
                 DataSet ds = new DataSet();
-                ds.Tables.Add(dt);
+                ds.Tables.Add(dt.Copy());
                 ds.Tables.Add(dtCopy);
 
                 return dt;

@@ -27,11 +27,14 @@ namespace DataAccessLayer.Tests
         }
 
         /// <summary>
-        /// Reads the row inserted with the memo "first", changes its memo, updates it, deletes it
+        /// Reads the row inserted with the memo "first" into a caller's DataSet, changes its memo,
+        /// updates it, deletes it
         /// </summary>
         private static void UpdateAndDelete(string memo, Func<DataTable> getDataRow, Action<DataRow> update, Action<DataRow> delete)
         {
-            DataRow row = (DataRow)Assert.Single(getDataRow().Rows);
+            DataTable read = getDataRow();
+            new DataSet().Tables.Add(read);
+            DataRow row = (DataRow)Assert.Single(read.Rows);
             Assert.Equal("first", row[memo]);
 
             row[memo] = "changed";

@@ -25,6 +25,7 @@ namespace DataAccessLayer.Tests
                 }
                 Assert.Equal(3, SysTable.sfwRecDtl.GetDataTable("TR", "P", ref sqlTran).Rows.Count);
                 Assert.Equal(3, SysTable.sfwRecDtl.GetDataTable("TR", ref sqlTran).Rows.Count);
+                new DataSet().Tables.Add(SysTable.sfwLevelPassUsers.GetDataTable("TR", ref sqlTran));
                 DataRow first = SysTable.sfwRecDtl.GetDataRow("TR", "P", "1", ref sqlTran).Rows[0];
                 first["Memo"] = "committed";
                 SysTable.sfwRecDtl.Update(ref first, ref sqlTran);
