@@ -58,18 +58,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // columns. With a single-column key on FormID, every other column is rebuilt.
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -81,11 +81,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
+                DataSet ds = new DataSet();
                 // Only a copy of dtTable is added here. A DataTable can belong to only one
                 // DataSet, so the returned table stays free for a caller's DataSet.
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 // Only the table read from the database is returned. The copy exists only inside
                 // the local DataSet.
@@ -125,18 +125,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -146,9 +146,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -167,13 +167,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // The insert is run as a query, not a non-query, because its result table carries
                 // the new identity value.
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
 
 
 
                 // If the result table has rows, the first key column is filled with the value the
                 // database generated. Callers can then read the key from the same row.
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>
@@ -183,10 +183,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             public static void Insert(ref DataRow row)
             {
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
 
 
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>

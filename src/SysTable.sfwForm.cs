@@ -123,18 +123,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -144,11 +144,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
                 // Only a copy of dtTable is attached here, so the returned table belongs to no
                 // DataSet and a caller can add it to one of its own.
-                dataSetLogTable.Tables.Add(dtNew);
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -184,18 +184,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -205,9 +205,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -224,11 +224,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
                 // The identity value comes back in the first result row, so the result must be
                 // read inside the same transaction.
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
 
 
 
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>
@@ -240,10 +240,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
                 // Without a transaction, the insert commits on its own. Rolling back other work
                 // later does not undo it.
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
 
 
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>

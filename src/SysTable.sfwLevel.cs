@@ -128,18 +128,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // key columns.
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -151,11 +151,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
+                DataSet ds = new DataSet();
                 // Only a copy of dtTable goes into this local DataSet, so a caller can add the
                 // returned table to a DataSet of its own.
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -194,18 +194,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -215,9 +215,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -262,18 +262,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -283,9 +283,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 // Rows come back in the order the database returns them. No ORDER BY is applied,
                 // so level order is not guaranteed.
@@ -325,18 +325,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 foreach (DataColumn dc in cols)
                 {
-                    bool check = false;
+                    bool isPrimaryKey = false;
 
                     foreach (DataColumn dcPrimaryKey in dtTable.PrimaryKey)
                     {
                         if (dc.ColumnName == dcPrimaryKey.ColumnName)
                         {
-                            check = true;
+                            isPrimaryKey = true;
                             break;
                         }
                     }
 
-                    if (!check)
+                    if (!isPrimaryKey)
                         lstColumnName.Add(dc.ColumnName);
                 }
 
@@ -346,9 +346,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     dtNew.Columns.Add(colName);
                 }
 
-                DataSet dataSetLogTable = new DataSet();
-                dataSetLogTable.Tables.Add(dtTable.Copy());
-                dataSetLogTable.Tables.Add(dtNew);
+                DataSet ds = new DataSet();
+                ds.Tables.Add(dtTable.Copy());
+                ds.Tables.Add(dtNew);
 
                 return dtTable;
             }
@@ -365,13 +365,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
                 // The insert result is read on the caller's transaction so that the generated
                 // value belongs to the same unit of work.
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
 
 
 
                 // The row passed by ref is changed in place. Afterwards the caller's row holds any
                 // generated FormID.
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>
@@ -383,10 +383,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
                 // Without a transaction the insert is its own unit of work and stays in the
                 // database even if later related inserts fail.
-                DataTable oinsert = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
 
 
-                SetAutoIncrementFieldValue(ref oinsert, ref row);
+                SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             /// <summary>

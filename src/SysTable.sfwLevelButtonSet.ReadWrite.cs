@@ -50,16 +50,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
+                System.Data.DataTable copyTable = result.Copy();
                 // The prefix keeps the copy's name different from the original, because both
                 // tables are added to the same DataSet.
-                table2.TableName = "Copy_" + TableName;
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                // Despite its name, this list collects the columns that are not part of the
-                // primary key.
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                // This list collects the columns that are not part of the primary key.
+                List<string> nonKeyColumns = new List<string>();
                 // Each column is compared by name against every key column. With a handful of
                 // columns, the nested loop costs little.
                 foreach (System.Data.DataColumn c in columns)
@@ -77,15 +76,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
                 // Removing and re-adding each non-key column moves it to the end. This leaves the
                 // key columns first, in their original relative order.
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
@@ -93,7 +92,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // Only a copy of result goes into this DataSet, so result keeps no DataSet parent
                 // and a caller can add it to its own DataSet.
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 // Only the original table is returned. An empty result is still a table with its
                 // schema and key set.
@@ -125,12 +124,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -146,19 +145,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -191,12 +190,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -212,19 +211,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -251,12 +250,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -272,19 +271,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -315,12 +314,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -336,19 +335,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -374,12 +373,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -395,19 +394,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }

@@ -109,12 +109,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -132,14 +132,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
                 // Moves the non-key columns to the end, one by one, in their original order.
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
@@ -147,7 +147,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // Only a copy of the returned table goes into this local DataSet, so a caller can
                 // add the returned table to another DataSet.
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -176,12 +176,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -197,19 +197,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -243,12 +243,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -264,19 +264,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }
@@ -305,12 +305,12 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 result.PrimaryKey = GetPrimaryKey(ref result);
 
                 //* ---- ---- ---- ---- ---- 下兩行的可讓dataGridView綁定時PK欄位打勾 ---- ---- ---- ---- ---- *//
-                System.Data.DataTable table2 = result.Copy();
-                table2.TableName = "Copy_" + TableName;
+                System.Data.DataTable copyTable = result.Copy();
+                copyTable.TableName = "Copy_" + TableName;
 
                 // 依照PrimaryKey的順序排序欄位
-                System.Data.DataColumnCollection columns = table2.Columns;
-                List<string> pkColumns = new List<string>();
+                System.Data.DataColumnCollection columns = copyTable.Columns;
+                List<string> nonKeyColumns = new List<string>();
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
@@ -326,19 +326,19 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (!found)
                     {
-                        pkColumns.Add(c.ColumnName);
+                        nonKeyColumns.Add(c.ColumnName);
                     }
                 }
-                foreach (var name in pkColumns)
+                foreach (var name in nonKeyColumns)
                 {
-                    table2.Columns.Remove(name);
-                    table2.Columns.Add(name);
+                    copyTable.Columns.Remove(name);
+                    copyTable.Columns.Add(name);
                 }
 
                 //* ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- ---- *//
                 System.Data.DataSet ds = new System.Data.DataSet();
                 ds.Tables.Add(result.Copy());
-                ds.Tables.Add(table2);
+                ds.Tables.Add(copyTable);
 
                 return result;
             }

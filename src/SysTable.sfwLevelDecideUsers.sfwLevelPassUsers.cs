@@ -56,7 +56,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // Non-key column names are collected first and moved in a second loop, because
                 // changing a column collection while enumerating it throws.
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -69,13 +69,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
                 // Each non-key column is removed and added back as a new, empty string column at
                 // the end. The copy keeps the key values but not the other values. Example:
                 // FormID, LevelID, Memo, payCode becomes FormID, LevelID, payCode, Memo, with Memo
                 // blank in every row.
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -125,7 +125,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -138,9 +138,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -192,7 +192,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -205,11 +205,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
                 // Non-key columns move to the end of the copy as new empty columns, in their
                 // original relative order.
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -252,7 +252,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -265,9 +265,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -527,7 +527,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -540,11 +540,11 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
                 // The copy ends with the four key columns first, then the remaining columns as
                 // empty string columns.
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -592,7 +592,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -605,9 +605,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -661,7 +661,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -674,9 +674,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -723,7 +723,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -736,9 +736,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -784,7 +784,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -797,9 +797,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);
@@ -843,7 +843,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 dtCopy.TableName = "Copy_" + TableName;
 
                 DataColumnCollection dcc = dtCopy.Columns;
-                List<string> lsPK = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn dc in dcc)
                 {
                     bool bIsMatch = false;
@@ -856,9 +856,9 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                         }
                     }
                     if (!bIsMatch)
-                        lsPK.Add(dc.ColumnName);
+                        nonKeyColumns.Add(dc.ColumnName);
                 }
-                foreach (string columnName in lsPK)
+                foreach (string columnName in nonKeyColumns)
                 {
                     dtCopy.Columns.Remove(columnName);
                     dtCopy.Columns.Add(columnName);

@@ -45,7 +45,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsers.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 // This collects every column that is not part of dt's key, keeping the order in
                 // which they appear.
                 foreach (DataColumn col in cols)
@@ -61,17 +61,17 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
                 // Each non-key column is removed and added again at the end, so key columns move
                 // to the front. For example, with key FormID and columns A, FormID, B, the copy
                 // ends up as FormID, A, B. The re-added column is built only from its name, so its
                 // type and values come from Columns.Add(string), not from the original column.
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -108,7 +108,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsers.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -122,13 +122,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -326,7 +326,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -340,13 +340,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -383,7 +383,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -397,13 +397,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -443,7 +443,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -457,13 +457,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -496,7 +496,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -510,13 +510,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -553,7 +553,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -567,13 +567,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -605,7 +605,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -619,13 +619,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -660,7 +660,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -674,13 +674,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();
@@ -714,7 +714,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 dtCopy.TableName = "Copy_" + SysTable.sfwLevelPassUsersDync.TableName;
                 DataColumnCollection cols = dtCopy.Columns;
-                List<string> keyCols = new List<string>();
+                List<string> nonKeyColumns = new List<string>();
                 foreach (DataColumn col in cols)
                 {
                     bool isPrimaryKey = false;
@@ -728,13 +728,13 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                     }
                     if (isPrimaryKey == false)
                     {
-                        keyCols.Add(col.ColumnName);
+                        nonKeyColumns.Add(col.ColumnName);
                     }
                 }
-                foreach (string fid in keyCols)
+                foreach (string colName in nonKeyColumns)
                 {
-                    dtCopy.Columns.Remove(fid);
-                    dtCopy.Columns.Add(fid);
+                    dtCopy.Columns.Remove(colName);
+                    dtCopy.Columns.Add(colName);
                 }
 
                 DataSet ds = new DataSet();

@@ -22,18 +22,18 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // sqlTran must not be null and must still be open. After a commit or rollback its
                 // Connection is null.
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID AND SNo = @SNo";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DBParam.Add("@LevelID", LevelID);
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID AND SNo = @SNo";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                dbParam.Add("@LevelID", LevelID);
                 // SNo is an Int16, so sequences above 32767 cannot be requested.
-                DBParam.Add("@SNo", SNo);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                dbParam.Add("@SNo", SNo);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -83,17 +83,17 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static DataTable GetDataRow(string FormID, string FormPK, string LevelID, Int16 SNo)
             {
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID AND SNo = @SNo";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DBParam.Add("@LevelID", LevelID);
-                DBParam.Add("@SNo", SNo);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID AND SNo = @SNo";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                dbParam.Add("@LevelID", LevelID);
+                dbParam.Add("@SNo", SNo);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -137,16 +137,16 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 ref SqlTransaction sqlTran)
             {
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DBParam.Add("@LevelID", LevelID);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                dbParam.Add("@LevelID", LevelID);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -187,16 +187,16 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static DataTable GetDataTable(string FormID, string FormPK, string LevelID)
             {
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DBParam.Add("@LevelID", LevelID);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK AND LevelID = @LevelID";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                dbParam.Add("@LevelID", LevelID);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -240,15 +240,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 ref SqlTransaction sqlTran)
             {
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -289,15 +289,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static DataTable GetDataTable(string FormID, string FormPK)
             {
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -341,14 +341,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 ref SqlTransaction sqlTran)
             {
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -389,14 +389,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static DataTable GetDataTable(string FormID)
             {
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -444,10 +444,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 //設定 Conn
                 SqlConnection conn = sqlTran.Connection;
                 //新增
-                SQLPack SQLPack = CtrlSQLPack.GetInsertSQLPack(row);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
                 // This is a query rather than a non-query so any value the insert statement
                 // returns can be copied back into row.
-                DataTable dtQuery = CtrlDB.ExecQuery(SQLPack.SQL, SQLPack.DBParam, ref conn, ref sqlTran);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref conn, ref sqlTran);
                 //AutoIncrement 設定
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
@@ -458,8 +458,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             public static void Insert(ref DataRow row)
             {
                 //新增
-                SQLPack SQLPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable dtQuery = CtrlDB.ExecQuery(SQLPack.SQL, SQLPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
                 //AutoIncrement 設定
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
@@ -473,15 +473,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 //設定 Conn
                 SqlConnection conn = sqlTran.Connection;
                 //更新
-                SQLPack SQLPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
                 // Nothing is returned, so zero matched rows pass silently.
-                CtrlDB.ExecNonQuery(SQLPack.SQL, SQLPack.DBParam, ref conn, ref sqlTran);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref conn, ref sqlTran);
             }
             public static void Update(ref DataRow row)
             {
                 //更新
-                SQLPack SQLPack = CtrlSQLPack.GetUpdateSQLPack(row);
-                CtrlDB.ExecNonQuery(SQLPack.SQL, SQLPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
 
             /// <summary>
@@ -493,8 +493,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 //設定 Conn
                 SqlConnection conn = sqlTran.Connection;
                 //刪除
-                SQLPack SQLPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(SQLPack.SQL, SQLPack.DBParam, ref conn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref conn, ref sqlTran);
             }
             /// <summary>
             /// Same as above, but outside any transaction.
@@ -502,8 +502,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             public static void Delete(ref DataRow row)
             {
                 //刪除
-                SQLPack SQLPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(SQLPack.SQL, SQLPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
             #endregion 
 

@@ -26,10 +26,10 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             {
                 get
                 {
-                    SQLScript SQL = new SQLScript();
-                    SQL.SQL = "SELECT TOP 0 * ";
-                    SQL.SQL = string.Format("FROM {0}", TableName);
-                    DataTable dt = CtrlDB.ExecQuery(SQL);//查詢
+                    SQLScript sqlScript = new SQLScript();
+                    sqlScript.SQL = "SELECT TOP 0 * ";
+                    sqlScript.SQL = string.Format("FROM {0}", TableName);
+                    DataTable dt = CtrlDB.ExecQuery(sqlScript);//查詢
                     dt.TableName = TableName;//設定 TableName
                     dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                     return dt;
@@ -78,15 +78,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 ref SqlTransaction sqlTran)
             {
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -127,15 +127,15 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static DataTable GetDataRow(string FormID, string FormPK)
             {
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID AND FormPK = @FormPK";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DBParam.Add("@FormPK", FormPK);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID AND FormPK = @FormPK";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                dbParam.Add("@FormPK", FormPK);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態
@@ -179,14 +179,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 ref SqlTransaction sqlTran)
             {
                 SqlConnection conn = sqlTran.Connection;
-                SQLScript SQL = new SQLScript();
-                SQL.SQL = "SELECT *";
-                SQL.SQL = string.Format("FROM {0}", TableName);
-                SQL.SQL = "WHERE ";
-                SQL.SQL = "FormID = @FormID";
-                DBParam DBParam = new DBParam();
-                DBParam.Add("@FormID", FormID);
-                DataTable dt = CtrlDB.ExecQuery(SQL, DBParam, ref conn, ref sqlTran);//查詢
+                SQLScript sqlScript = new SQLScript();
+                sqlScript.SQL = "SELECT *";
+                sqlScript.SQL = string.Format("FROM {0}", TableName);
+                sqlScript.SQL = "WHERE ";
+                sqlScript.SQL = "FormID = @FormID";
+                DBParam dbParam = new DBParam();
+                dbParam.Add("@FormID", FormID);
+                DataTable dt = CtrlDB.ExecQuery(sqlScript, dbParam, ref conn, ref sqlTran);//查詢
                 dt.TableName = TableName;//設定 TableName
                 dt.PrimaryKey = GetPrimaryKey(ref dt);//塞入主key
                 //copy 一份處理IsModify更新狀態

@@ -82,16 +82,16 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 // Only the first key column of this part's key can be filled from the result, and
                 // only when it is auto-increment.
-                SQLPack insertPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable dtQuery = CtrlDB.ExecQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
 
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
 
             public static void Insert(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable dtQuery = CtrlDB.ExecQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
 
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
@@ -101,14 +101,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             {
                 SqlConnection sqlConn = sqlTran.Connection;
 
-                SQLPack insertPack = CtrlSQLPack.GetUpdateSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
             }
 
             public static void Update(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetUpdateSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
 
             //Delete(刪除)
@@ -118,14 +118,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // without a transaction, further down, is final as soon as it runs.
                 SqlConnection sqlConn = sqlTran.Connection;
 
-                SQLPack insertPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
             }
 
             public static void Delete(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
 
             #endregion
@@ -675,8 +675,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // in the database.
                 SqlConnection sqlConn = sqlTran.Connection;
 
-                SQLPack insertPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable dtQuery = CtrlDB.ExecQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
 
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
@@ -687,8 +687,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
             /// </summary>
             public static void Insert(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetInsertSQLPack(row);
-                DataTable dtQuery = CtrlDB.ExecQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetInsertSQLPack(row);
+                DataTable dtQuery = CtrlDB.ExecQuery(sqlPack.SQL, sqlPack.DBParam);
 
                 SetAutoIncrementFieldValue(ref dtQuery, ref row);
             }
@@ -700,14 +700,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
 
                 // The statement is built from the row's own values, including its key columns, so
                 // the row should come from one of the read methods here.
-                SQLPack insertPack = CtrlSQLPack.GetUpdateSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
             }
 
             public static void Update(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetUpdateSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetUpdateSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
 
             //Delete(刪除)
@@ -718,14 +718,14 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 // The delete statement is built from the row. The DataRow itself is not removed
                 // from its table, so the caller must remove it if the in-memory table should
                 // match.
-                SQLPack insertPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam, ref sqlConn, ref sqlTran);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref sqlConn, ref sqlTran);
             }
 
             public static void Delete(ref DataRow row)
             {
-                SQLPack insertPack = CtrlSQLPack.GetDeleteSQLPack(row);
-                CtrlDB.ExecNonQuery(insertPack.SQL, insertPack.DBParam);
+                SQLPack sqlPack = CtrlSQLPack.GetDeleteSQLPack(row);
+                CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam);
             }
 
             #endregion
