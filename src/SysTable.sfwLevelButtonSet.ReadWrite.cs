@@ -64,10 +64,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -133,10 +131,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -199,10 +195,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -259,10 +253,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -323,10 +315,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -382,10 +372,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;

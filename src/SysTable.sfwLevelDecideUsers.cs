@@ -118,10 +118,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -185,10 +183,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -252,10 +248,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
@@ -314,10 +308,8 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 foreach (System.Data.DataColumn c in columns)
                 {
                     bool found = false;
-                    System.Data.DataColumn[] pks = result.PrimaryKey;
-                    for (int i = 0; i < pks.Length; i++)
+                    foreach (System.Data.DataColumn pk in result.PrimaryKey)
                     {
-                        System.Data.DataColumn pk = pks[i];
                         if (c.ColumnName == pk.ColumnName)
                         {
                             found = true;
