@@ -452,7 +452,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 SetAutoIncrementFieldValue(ref dt, ref row);
             }
             /// <summary>
-            /// [DT:Insert to SQL Server With ctrl.xml File]
+            /// [DT:Insert to SQL Server With DataBase.xml File]
             /// </summary>
             public static void Insert(ref DataRow row)
             {
@@ -479,7 +479,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref cnn, ref sqlTran);
             }
             /// <summary>
-            /// [DT:Update to SQL Server With ctrl.xml File]
+            /// [DT:Update to SQL Server With DataBase.xml File]
             /// </summary>
             public static void Update(ref DataRow row)
             {
@@ -503,7 +503,7 @@ namespace SELMEREN.SignFlow.DataAccessLayer.TableModel
                 CtrlDB.ExecNonQuery(sqlPack.SQL, sqlPack.DBParam, ref cnn, ref sqlTran);
             }
             /// <summary>
-            /// [DT:Delete to SQL Server With ctrl.xml File]
+            /// [DT:Delete to SQL Server With DataBase.xml File]
             /// </summary>
             public static void Delete(ref DataRow row)
             {
